@@ -1,0 +1,33 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+
+/// <summary>
+/// A single enemy with a column spread of 1, using the ice type.
+/// </summary>
+class ImbueIceBasicSkill : BasicSkill {
+
+    public ImbueIceBasicSkill() {
+        ColumnSpread = 1;
+        RowSpread = 0;
+        Range = SkillRange.RangeSingleEnemy;
+        Type = SkillType.TypeMagicalIce;
+    }
+
+    public override Dictionary<ChampionController, AttackResult> Hit(ChampionController source, List<ChampionController> targets, float modifier) {
+        Dictionary<ChampionController, AttackResult> result = new Dictionary<ChampionController, AttackResult>();
+        foreach (var t in targets) {
+            // Magic 6 and modifier 0.75 give 9 to each champion in the area.
+            result.Add(t, t.OnHitBySkill(Mathf.RoundToInt(source.Magic * 2 * modifier), this));
+        }
+        return result;
+    }
+
+    public override string GetName() {
+        return "Imbue ice";
+    }
+
+    public override string GetDescription() {
+        return "Throws a stone in one selected champion";
+    }
+}
