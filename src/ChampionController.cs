@@ -108,7 +108,7 @@ public class ChampionController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Draggable starts an attack drag of the chip only; Clickable starts a reorder that moves the
+	/// Draggable starts an attack drag of the chip only; Orderable starts a reorder that moves the
 	/// whole piece. The chip is pulled one unit toward the camera so it renders above the board.
 	/// </summary>
 	public void OnChampionChipTouched() {
@@ -120,7 +120,7 @@ public class ChampionController : MonoBehaviour {
 			ChangeStatus(ChampionStatus.Dragging);
 			SetStatusForChampions();
 		}
-		else if (State == ChampionStatus.Clickable)
+		else if (State == ChampionStatus.Orderable)
 		{
 			ChampionController.currentlyDraggedChampion = this;
 			chipRigidBody.isKinematic = true;
@@ -219,7 +219,7 @@ public class ChampionController : MonoBehaviour {
 				{
 					// A remote-range champion may only be placed on row 0; occupied cells are
 					// rejected too.
-					if ((Champion.CurrentJob.Basic.Range == SkillRange.Remote && newTargetGridCell.Position.Y != 0) == false)
+					if ((Champion.CurrentJob.Basic.Range == SkillRange.RangeSingleEnemy && newTargetGridCell.Position.Y != 0) == false)
 					{
 						orderingTarget = newTargetGridCell;
 					} else {

@@ -51,7 +51,7 @@ public class GridCellController : MonoBehaviour {
 					if(ChampionController.currentlyDraggedChampion!=null) {
 						// While a fighter whose basic skill targets allies is dragged, only row 0
 						// is open; other rows show as occupied.
-						if(ChampionController.currentlyDraggedChampion.Champion.CurrentJob.Basic.Range==BasicSkill.SkillRange.Ally && this.Position.Y!=0) {
+						if(ChampionController.currentlyDraggedChampion.Champion.CurrentJob.Basic.Range==SkillRange.RangeSingleAlly && this.Position.Y!=0) {
 							GridCellAnimator.SetBool("isOccupied", true);
 						}
 						else{
@@ -81,7 +81,7 @@ public class GridCellController : MonoBehaviour {
 					}
 					
 					if(ChampionController.currentlyDraggedChampion!=null) {
-						if(ChampionController.currentlyDraggedChampion.Champion.CurrentJob.Basic.Range==BasicSkill.SkillRange.Ally && this.Position.Y!=0) {
+						if(ChampionController.currentlyDraggedChampion.Champion.CurrentJob.Basic.Range==SkillRange.RangeSingleAlly && this.Position.Y!=0) {
 							GridCellAnimator.SetBool("isOccupied", true);
 						}
 						else{

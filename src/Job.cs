@@ -129,7 +129,7 @@ public abstract class Job {
 	 * Check if a basic skill is evaded.
 	 */
 	public bool Evaded(BasicSkill skill) {
-		return skill.Range == Ranges.Far && UnityEngine.Random.Range (0.0f, 1.0f) < Evasion;
+		return skill.Range == SkillRange.RangeSingleEnemy && UnityEngine.Random.Range (0.0f, 1.0f) < Evasion;
 	}
 
 	public static List<Job> AvailableJobList(Champion c) {

@@ -24,8 +24,8 @@ internal class ShieldBashBasicSkill : BasicSkill {
             // 1.0 gives 32.
             var result = target.OnHitBySkill(Mathf.RoundToInt(source.Strength * 3.2f * modifier), this);
 
-            // Speed is cut only on a plain Hit result. Any other result leaves Speed unchanged.
-            if (result == AttackResult.Hit) {
+            // Speed is cut only on a plain hit. Any other result leaves Speed unchanged.
+            if (result == AttackResult.Default) {
                 target.Speed = target.Speed * 0.9f;
             }
 

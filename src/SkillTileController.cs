@@ -3,6 +3,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Lean;
 
+public delegate void OnSkillClickedHandler(BasicSkill skill);
+
 public class SkillTileController : MonoBehaviour, IPointerClickHandler {
 
     private BasicSkill _skill;

@@ -1,6 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+public delegate void OnSkillSelectedHandler(BasicSkill skill);
+
 public class SkillsController : MonoBehaviour{
 
 	public GameObject SkillPrefab;

@@ -7,10 +7,9 @@ public enum AttackResult {
 	Undefined,
 	Evaded,
 	Hit,
+	Default,
+	Reaction,
 };
-
-// Handler for the event that the current skill is applied (effects resolved)
-public delegate void SkillAppliedHandler();
 
 /* Controller for the generic battle scene during tutorial
  * Relays messages sent by the BattleController and
@@ -138,7 +137,7 @@ public class SoloBattleSceneController : MonoBehaviour {
 		// confirmation popup.
 		if (Input.GetKeyDown (KeyCode.Escape)) {
 			if (battleFinished) {
-				BattleController.Instance.Finish ();
+				SoloBattleController.Instance.Finish ();
 			} else {
 				ConfirmExitPopup.SetActive (!ConfirmExitPopup.activeSelf);
 			}
