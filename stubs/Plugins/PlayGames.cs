@@ -122,7 +122,7 @@ namespace GooglePlayGames {
 	}
 
 	/// <summary>The first copy listens on RoomPort, the second connects; frames are a length and the bytes.</summary>
-	internal class LoopbackRoom : IRealTimeMultiplayerClient {
+	public class LoopbackRoom : IRealTimeMultiplayerClient {
 		public static int RoomPort = int.Parse(Environment.GetEnvironmentVariable("ROOM_PORT") ?? "47811");
 		public static float WaitForPeerSeconds = float.Parse(Environment.GetEnvironmentVariable("ROOM_WAIT") ?? "10", System.Globalization.CultureInfo.InvariantCulture);
 
