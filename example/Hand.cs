@@ -12,12 +12,13 @@ public class Hand {
 	public int Taps = 10;
 	public int SkipTurns;
 	public int IdleTurns;
+	public float ThinkSeconds = 1f;
 	public TextWriter Out;
 
 	private IEnumerator gesture;
 	private bool placed;
 	private int turns;
-	private ChampionController idleFor;
+	private ChampionController actingPiece;
 
 	public Hand(TextWriter output) {
 		Out = output;
@@ -31,7 +32,7 @@ public class Hand {
 	/// <summary>Sets this frame's Input.</summary>
 	public void BeforeFrame() {
 		Input.mouseHeld[0] = false;
-		if (idleFor != null && idleFor.State != ChampionStatus.Draggable && idleFor.State != ChampionStatus.Clickable) idleFor = null;
+		if (actingPiece != null && actingPiece.State != ChampionStatus.Draggable && actingPiece.State != ChampionStatus.Clickable) actingPiece = null;
 		if (gesture != null && gesture.MoveNext()) return;
 		gesture = null;
 		ButtonTargetController button = Object.FindObjectsOfType<ButtonTargetController>().Length > 0 ? Object.FindObjectsOfType<ButtonTargetController>()[0] : null;
@@ -45,23 +46,29 @@ public class Hand {
 				placed = true;
 				gesture = Place();
 			} else if (piece.State == ChampionStatus.Draggable || piece.State == ChampionStatus.Clickable) {
-				if (piece == idleFor) return;
-				turns++;
-				if (turns <= SkipTurns) {
-					Out.WriteLine("You press Skip with " + piece.Champion.Name);
-					PressSkip();
-				} else if (turns <= SkipTurns + IdleTurns) {
-					Out.WriteLine("You let " + piece.Champion.Name + "'s turn run out");
-					idleFor = piece;
-					return;
-				} else {
-					gesture = Act(piece);
-				}
+				if (piece == actingPiece) return;
+				actingPiece = piece;
+				gesture = Turn(piece);
 			} else {
 				continue;
 			}
 			if (gesture != null) gesture.MoveNext();
 			return;
+		}
+	}
+
+	/// <summary>A player takes a moment to look at the board before acting.</summary>
+	private IEnumerator Turn(ChampionController piece) {
+		for (float end = Time.time + ThinkSeconds; Time.time < end; ) yield return null;
+		turns++;
+		if (turns <= SkipTurns) {
+			Out.WriteLine("You press Skip with " + piece.Champion.Name);
+			PressSkip();
+		} else if (turns <= SkipTurns + IdleTurns) {
+			Out.WriteLine("You let " + piece.Champion.Name + "'s turn run out");
+		} else {
+			IEnumerator act = Act(piece);
+			while (act.MoveNext()) yield return null;
 		}
 	}
 

@@ -330,6 +330,12 @@ public class BattleController : MonoBehaviour {
 	private IEnumerator WaitForTurn() {
 		yield return new WaitForEndOfFrame ();
 		while (true) {
+			// The opponent's turn-ended message can arrive before this copy has moved the champions
+			// its last hit killed, so the dead leave the action line here as well.
+			foreach(ChampionController dead in actionLine.FindAll(champion => champion.Hp <= 0)) {
+				actionLine.Remove(dead);
+				cemetery.Add(dead);
+			}
 			// The list is sorted again every tick because wait points, deaths and revivals change
 			// the order between ticks.
 			actionLine.Sort(actionLineComparer);

@@ -119,6 +119,18 @@ namespace UnityEngine {
 			destroys.Clear();
 		}
 
+		/// <summary>Ends the application: every object goes, and nothing stays scheduled.</summary>
+		public static void Quit() {
+			foreach (GameObject go in objects.ToArray()) {
+				if (go.transform.parent == null) DestroyNow(go);
+			}
+			objects.Clear();
+			coroutines.Clear();
+			invokes.Clear();
+			destroys.Clear();
+			Application.loadedLevelName = null;
+		}
+
 		private static bool Persistent(GameObject go) {
 			for (Transform t = go.transform; t != null; t = t.parent) {
 				if (t.gameObject.persistent) return true;
