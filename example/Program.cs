@@ -51,7 +51,7 @@ public static class Program {
 			}, limit));
 		case "heroes":
 			HeroRowController row = Scenes.Heroes();
-			RunUntil(() => Engine.FrameCount > 2, null, 10);
+			Engine.Frame();
 			for (int i = 0; i < int.Parse(Setting("--clicks", "CLICKS", "3")); i++) {
 				row.OnRefreshClicked();
 				Engine.Frame();

@@ -138,14 +138,16 @@ namespace UnityEngine {
 		/// <summary>Moves each free body; a move into another collider is undone, the body stops and both sides hear OnCollisionEnter.</summary>
 		internal static void Step(float dt) {
 			List<Collider> all = new List<Collider>(Colliders());
-			foreach (Collider mine in all.ToArray()) {
-				Rigidbody body = mine.GetComponent<Rigidbody>();
-				if (body == null || body.isKinematic || mine.destroyed) continue;
+			foreach (GameObject go in Engine.SceneObjects()) {
+				Rigidbody body = go.GetComponent<Rigidbody>();
+				if (body == null || body.isKinematic || !go.activeInHierarchy) continue;
 				if (body.useGravity) body.velocity = body.velocity + gravity * dt;
 				Vector3 move = body.velocity * dt;
-				List<Collider> touched = all.FindAll(other => other.gameObject != mine.gameObject && !other.destroyed && mine.Overlaps(other, move));
+				Collider mine = go.GetComponent<Collider>();
+				List<Collider> touched = mine == null || !mine.enabled ? new List<Collider>()
+					: all.FindAll(other => other.gameObject != go && !other.destroyed && mine.Overlaps(other, move));
 				if (touched.Count == 0) {
-					mine.transform.position = mine.transform.position + move;
+					go.transform.position = go.transform.position + move;
 					body.contacts.Clear();
 					continue;
 				}
