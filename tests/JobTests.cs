@@ -84,7 +84,8 @@ public class JobTests {
 		Assert.Equal(1, PlayerPrefs.GetInt("soloVictories"));
 		Assert.Equal(new List<long> { 1 }, Social.Scores[GooglePlayConstants.LEAD_SOLO_VICTORIES]);
 		User saved = new User(JSONNode.Parse(PlayerPrefs.GetString("user")), false);
-		Assert.Equal(400, saved.Team.Champions[0].CurrentJob.Experience);
+		Assert.Equal(4, saved.Team.Champions[0].CurrentJob.Level);
+		Assert.Equal(400 - Job.ExperienceForLevel(4), saved.Team.Champions[0].CurrentJob.Experience);
 	}
 
 	[Fact]
