@@ -12,7 +12,7 @@ public class Hand {
 	public int Taps = 10;
 	public int SkipTurns;
 	public int IdleTurns;
-	public float ThinkSeconds = 1f;
+	public float ThinkSeconds = 2.5f;
 	public TextWriter Out;
 
 	private IEnumerator gesture;
@@ -57,9 +57,9 @@ public class Hand {
 		}
 	}
 
-	/// <summary>A player takes a moment to look at the board before acting.</summary>
+	/// <summary>A player takes a moment to look at the board, and lets the last skill's effects play out, before acting.</summary>
 	private IEnumerator Turn(ChampionController piece) {
-		for (float end = Time.time + ThinkSeconds; Time.time < end; ) yield return null;
+		for (float end = Time.time + ThinkSeconds; Time.time < end || EffectsPlaying(); ) yield return null;
 		turns++;
 		if (turns <= SkipTurns) {
 			Out.WriteLine("You press Skip with " + piece.Champion.Name);
@@ -70,6 +70,12 @@ public class Hand {
 			IEnumerator act = Act(piece);
 			while (act.MoveNext()) yield return null;
 		}
+	}
+
+	private static bool EffectsPlaying() {
+		Animator scene = BattleSceneController.Instance != null ? BattleSceneController.Instance.SceneAnimator
+			: SoloBattleSceneController.Instance != null ? SoloBattleSceneController.Instance.SceneAnimator : null;
+		return scene != null && scene.GetBool("action");
 	}
 
 	private static void PressSkip() {

@@ -36,6 +36,7 @@ public class BattleTests : IClassFixture<BattleRun> {
 	[Fact]
 	public void BothCopiesPlayTheSameBattleToMirroredResults() {
 		Assert.Contains("Room joined", run.Output);
+		Assert.Contains("You move Crixus from cell 0,0 to cell 1,0", run.Output);
 		Assert.Contains("[BattleResult/ResultText] You win!", run.Output);
 		Assert.Contains("[opponent] [BattleResult/ResultText] You lose", run.Output);
 		foreach (string hit in Play.Lines(run.Output, "[")) {
