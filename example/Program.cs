@@ -46,8 +46,10 @@ public static class Program {
 		case "credits":
 			CreditsScroller credits = Scenes.Credits();
 			if (flags.ContainsKey("--escape")) Input.keysDown.Add(KeyCode.Escape);
+			string shown = null;
 			return EndScene(RunUntil(() => Application.loadedLevelName != null, () => {
-				if (Engine.FrameCount % 15 == 0) Console.WriteLine("Credits at y = " + credits.transform.position.y.ToString("F1", CultureInfo.InvariantCulture));
+				string y = credits.transform.position.y.ToString("F0", CultureInfo.InvariantCulture);
+				if (y != shown) Console.WriteLine("Credits at y = " + (shown = y));
 			}, limit));
 		case "heroes":
 			HeroRowController row = Scenes.Heroes();
