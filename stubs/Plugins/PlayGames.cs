@@ -18,7 +18,6 @@ using UnityEngine.SocialPlatforms;
 namespace UnityEngine.SocialPlatforms {
 	public interface IScore {
 		string userID { get; }
-		long value { get; }
 	}
 
 	public interface ILeaderboard {
@@ -35,7 +34,6 @@ namespace UnityEngine.SocialPlatforms {
 namespace UnityEngine.SocialPlatforms.Impl {
 	public class Score : IScore {
 		public string userID { get; set; }
-		public long value { get; set; }
 	}
 }
 
@@ -113,7 +111,7 @@ namespace GooglePlayGames {
 				List<IScore> found = new List<IScore>();
 				List<long> reported;
 				if (UnityEngine.Social.Scores.TryGetValue(id, out reported)) {
-					foreach (long score in reported) found.Add(new UnityEngine.SocialPlatforms.Impl.Score { userID = UnityEngine.Social.localUser.id, value = score });
+					foreach (long score in reported) found.Add(new UnityEngine.SocialPlatforms.Impl.Score { userID = UnityEngine.Social.localUser.id });
 				}
 				scores = found.ToArray();
 				callback(true);

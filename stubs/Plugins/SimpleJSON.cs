@@ -29,7 +29,6 @@ namespace SimpleJSON {
 		}
 
 		public JSONClass AsObject { get { return this as JSONClass; } }
-		public JSONArray AsArray { get { return this as JSONArray; } }
 
 		public static implicit operator string(JSONNode node) { return node == null ? null : node.Value; }
 		public static implicit operator JSONNode(string s) { return new JSONData(s); }

@@ -16,7 +16,6 @@ namespace UnityEngine {
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 		public bool GetBool(int id) { object v; return parameters.TryGetValue(id, out v) && (bool)v; }
 		public void SetInteger(int id, int value) { parameters[id] = value; }
-		public int GetInteger(int id) { object v; return parameters.TryGetValue(id, out v) ? (int)v : 0; }
 		public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
 	}
 

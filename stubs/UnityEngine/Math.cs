@@ -70,8 +70,7 @@ namespace UnityEngine {
 	}
 
 	public static class Random {
-		private static System.Random random = new System.Random();
-		public static int seed { set { random = new System.Random(value); } }
+		private static readonly System.Random random = new System.Random();
 		/// <summary>Integer range excludes max, float range includes it.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }

@@ -228,11 +228,10 @@ namespace UnityEngine {
 		public bool enabled = true;
 	}
 
-	public class Transform : Component, IEnumerable {
+	public class Transform : Component {
 		internal List<Transform> children = new List<Transform>();
 		public Transform parent { get; internal set; }
 		public Vector3 localPosition;
-		public Vector3 localScale = Vector3.one;
 		public Vector3 eulerAngles;
 
 		internal override void OnCloned() { children = new List<Transform>(children); }
@@ -244,7 +243,6 @@ namespace UnityEngine {
 
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
