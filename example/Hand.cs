@@ -35,10 +35,11 @@ public class Hand {
 		if (actingPiece != null && actingPiece.State != ChampionStatus.Draggable && actingPiece.State != ChampionStatus.Clickable) actingPiece = null;
 		if (gesture != null && gesture.MoveNext()) return;
 		gesture = null;
-		ButtonTargetController button = Object.FindObjectsOfType<ButtonTargetController>().Length > 0 ? Object.FindObjectsOfType<ButtonTargetController>()[0] : null;
-		if (button != null && button.ButtonTargetAnimator.GetBool("show")) {
-			gesture = Tap(button);
-			return;
+		foreach (ButtonTargetController button in Object.FindObjectsOfType<ButtonTargetController>()) {
+			if (button.ButtonTargetAnimator.GetBool("show")) {
+				gesture = Tap(button);
+				return;
+			}
 		}
 		foreach (ChampionController piece in Mine()) {
 			if (piece == null || piece.Hp <= 0) continue;

@@ -42,7 +42,7 @@ public static class Program {
 			Scenes.Persistent();
 			RunUntil(() => MatchManager.Instance.Player != null, null, 10);
 			Scenes.Battle(true);
-			return EndScene(RunScene(hand, limit));
+			return EndScene(RunUntil(() => Application.loadedLevelName != null, hand.BeforeFrame, limit));
 		case "credits":
 			CreditsScroller credits = Scenes.Credits();
 			if (flags.ContainsKey("--escape")) Input.keysDown.Add(KeyCode.Escape);
@@ -96,8 +96,7 @@ public static class Program {
 		int code = EndScene(done);
 		Console.WriteLine("Ranked wins " + MatchManager.Instance.Player.RankWins + ", losses " + MatchManager.Instance.Player.RankLosses);
 		if (opponent != null) {
-			opponent.WaitForExit(120000);
-			opponent.WaitForExit();
+			if (opponent.WaitForExit(120000)) opponent.WaitForExit();
 		}
 		return code;
 	}
@@ -118,10 +117,6 @@ public static class Program {
 		process.OutputDataReceived += (sender, e) => { if (e.Data != null) Console.WriteLine("[opponent] " + e.Data); };
 		process.BeginOutputReadLine();
 		return process;
-	}
-
-	private static bool RunScene(Hand hand, float limit) {
-		return RunUntil(() => Application.loadedLevelName != null, hand.BeforeFrame, limit);
 	}
 
 	/// <summary>Runs frames until the condition holds or the time runs out; the printer shows each frame's changes.</summary>

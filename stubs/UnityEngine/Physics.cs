@@ -40,7 +40,7 @@ namespace UnityEngine {
 		private static Camera main_;
 		public static Camera main {
 			get {
-				if (main_ == null) main_ = Object.FindObjectsOfType<Camera>().Length > 0 ? Object.FindObjectsOfType<Camera>()[0] : null;
+				if (main_ == null) main_ = Array.Find(Object.FindObjectsOfType<Camera>(), camera => true);
 				return main_;
 			}
 		}
