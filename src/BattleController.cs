@@ -88,7 +88,7 @@ public class BattleController : MonoBehaviour {
 	/// Orders the action line by remaining wait points, lowest first. Ties are broken by champion
 	/// Id so both clients sort the same way and pick the same champion to act.
 	/// </summary>
-	private Comparison<ChampionController> actionLineComparer = delegate( ChampionController p1, ChampionController p2) {
+	internal static readonly Comparison<ChampionController> actionLineComparer = delegate( ChampionController p1, ChampionController p2) {
 		int compareByWaitPoints = p1.WaitPoints.CompareTo( p2.WaitPoints);
 		if(compareByWaitPoints == 0) {
 			return p1.Champion.Id.CompareTo(p2.Champion.Id);

@@ -65,14 +65,6 @@ public class SoloBattleController : MonoBehaviour {
 
 	private bool timedOutInLastTurn;
 
-	private Comparison<ChampionController> actionLineComparer = delegate(ChampionController p1, ChampionController p2) {
-		int compareByWaitPoints = p1.WaitPoints.CompareTo(p2.WaitPoints);
-		if(compareByWaitPoints == 0) {
-			return p1.Champion.Id.CompareTo(p2.Champion.Id);
-		}
-		return compareByWaitPoints;
-	};
-
 	private void Awake () {
 		Instance = this;
 	}
@@ -161,7 +153,7 @@ public class SoloBattleController : MonoBehaviour {
 	private IEnumerator WaitForTurn() {
 		yield return new WaitForEndOfFrame ();
 		while (true) {
-			actionLine.Sort(actionLineComparer);
+			actionLine.Sort(BattleController.actionLineComparer);
 			if(actionLine[0].WaitPoints <= 0) {
 				currentChampion = actionLine[0];
 				this.SkillsController.SetSkillsForChampion(currentChampion);
@@ -281,7 +273,7 @@ public class SoloBattleController : MonoBehaviour {
 		this.SkillsController.Clear();
 		currentChampion.AbortCurrentMovement();
 		BattleTimer.OnCountdownExpired -= OnCurrentTurnExpired;
-		OnTurnEnded(true, false);
+		OnTurnEnded(true);
 	}
 
 	public void SkipTurn () {
@@ -289,10 +281,10 @@ public class SoloBattleController : MonoBehaviour {
 		currentChampion.SkipTurn();
 		BattleTimer.OnCountdownExpired -= OnCurrentTurnExpired;
 		BattleTimer.StopTimer();
-		OnTurnEnded (false, true);
+		OnTurnEnded (false);
 	}
 
-	private void OnTurnEnded (bool playerTimedOut, bool skipped) {
+	private void OnTurnEnded (bool playerTimedOut) {
 		if(state == BattleState.PlayerTurn) {
 			this.timedOutInLastTurn = playerTimedOut;
 		}
@@ -377,7 +369,7 @@ public class SoloBattleController : MonoBehaviour {
 		if(this.IsBattleOver()) {
 			this.Invoke("EndGame", 2);
 		} else {
-			OnTurnEnded(false, false);
+			OnTurnEnded(false);
 		}
 	}
 
