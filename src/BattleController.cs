@@ -112,6 +112,8 @@ public class BattleController : MonoBehaviour {
 		Debug.Log("BattleController destroyed");
 		Instance = null;
 		SkillsController.OnSkillSelectedEvent -= OnSkillSelectedChanged;
+		MatchManager.Instance.OnEnemyReady -= OnEnemyDataReady;
+		MatchManager.Instance.OnPlayerReady -= OnPlayerDataReady;
 	}
 	
 	/// <summary>
@@ -291,7 +293,7 @@ public class BattleController : MonoBehaviour {
 		if(this.state == BattleState.WaitingForPlayers) {
 			this.state = BattleState.NoContest;
 			Finish();
-		} else if(state != BattleState.Loss && state != BattleState.Victory) {
+		} else if(state != BattleState.Loss && state != BattleState.Victory && state != BattleState.VictoryByForfeit) {
 			GoogleAnalyticsV4.instance.LogEvent(new EventHitBuilder()
 			                                    .SetEventCategory("Battle").SetEventAction("Disconnected"));
 			this.state = BattleState.Loss;
@@ -303,14 +305,18 @@ public class BattleController : MonoBehaviour {
 	/// Losing focus or being paused is treated as a disconnect, so the local player loses a running
 	/// battle.
 	/// </summary>
-	private void OnApplicationPaused(bool isPaused) {
+	private void OnApplicationPause(bool isPaused) {
 		Debug.Log("Application paused: " + isPaused);
-		OnDisconnected();
+		if(isPaused) {
+			OnDisconnected();
+		}
 	}
 
 	private void OnApplicationFocus(bool isFocused) {
 		Debug.Log("Application focus: " + isFocused);
-		OnDisconnected();
+		if(!isFocused) {
+			OnDisconnected();
+		}
 	}
 
 	private void SpawnChampions(Team team, bool top, ICollection<ChampionController> teamControllers) {
@@ -461,11 +467,10 @@ public class BattleController : MonoBehaviour {
 						}
 						break;
 					case SkillRange.RangeSingleMelee:
-						// A row-1 champion cannot use melee while a teammate stands in row 0. The
-						// check uses playerTeam whoever is acting.
+						// A row-1 champion cannot use melee while a teammate stands in row 0.
 						bool currentChampionTeamHasChampionAtTop = false;
 						foreach(ChampionController opponent in actionLine) {
-							if(playerTeam.Champions.Contains(opponent.Champion) && opponent.Position.Y == 0) {
+							if(myTeam.Champions.Contains(opponent.Champion) && opponent.Position.Y == 0) {
 								currentChampionTeamHasChampionAtTop = true;
 								break;
 							}
@@ -478,7 +483,7 @@ public class BattleController : MonoBehaviour {
 						} else {
 							bool myOpponentTeamHasChampionAtTop = false;
 							foreach(ChampionController opponent in actionLine) {
-								if(enemyTeam.Champions.Contains(opponent.Champion) && opponent.Position.Y == 0) {
+								if(!myTeam.Champions.Contains(opponent.Champion) && opponent.Position.Y == 0) {
 									myOpponentTeamHasChampionAtTop = true;
 									break;
 								}
@@ -679,7 +684,7 @@ public class BattleController : MonoBehaviour {
 			}
 		}
 		
-		if(source.Hp == 0) {
+		if(source.Hp <= 0 && actionLine.Contains(source)) {
 			actionLine.Remove(source);
 			cemetery.Add (source);
 		}
@@ -728,7 +733,7 @@ public class BattleController : MonoBehaviour {
 			target.TakeDamage(int.Parse(afterEffect));
 			target.postponedAttack = AttackResult.Reaction;
 			target.postponedReaction = usedSkill;
-			if(target.Hp <= 0) {
+			if(target.Hp <= 0 && actionLine.Contains(target)) {
 				cemetery.Add (target);
 				actionLine.Remove(target);
 			}
@@ -809,7 +814,7 @@ public class BattleController : MonoBehaviour {
 				if(championId.Equals(cemetery[j].Champion.Id)) {
 					found = true;
 					Debug.Log ("updating champion " + cemetery[j].Champion.Name);
-					cemetery[j].UpdateFromMessageData(targetData);
+					cemetery[j].UpdateFromMessageData(targetsData[i]);
 					if(cemetery[j].Hp > 0) {
 						actionLine.Add(cemetery[j]);
 						cemetery.RemoveAt(j);	

@@ -12,7 +12,7 @@ class BurningWardBasicSkill : BasicSkill {
         ColumnSpread = 0;
         RowSpread = 2;
         Range = SkillRange.RangeSingleMelee;
-        Type = SkillType.TypeChangeSpeed;
+        Type = SkillType.TypeMagicalFire;
     }
 
     public override Dictionary<ChampionController, AttackResult> Hit(ChampionController source, List<ChampionController> targets, float modifier) {

@@ -75,11 +75,9 @@ public class Champion {
     }
 
     // Manual creation
-    public Champion(string nome, int strength, int magic) {
-        Random random = new Random();
+    public Champion(string nome, int strength, int magic, Random random) {
         Id = Guid.NewGuid();
-        // Speed is 4.8..5.2. A fresh Random per call may repeat values when champions are created
-        // quickly.
+        // Speed is 4.8..5.2.
         Speed = 5 + (((float) random.NextDouble() * 0.4f) - 0.2f);
         Hp = 50;
         Name = nome;
@@ -110,7 +108,7 @@ public class Champion {
         // Next's upper bound is exclusive, so stats are 3..5.
         int strength = random.Next(3, 6);
         int magic = random.Next(3, 6);
-        Champion c = new Champion(GenerateName(random), strength, magic);
+        Champion c = new Champion(GenerateName(random), strength, magic, random);
         // Jobs are built against champion c before it has a CurrentJob.
         List<Job> jobs = Job.AvailableJobList(c);
 

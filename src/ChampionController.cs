@@ -168,7 +168,7 @@ public class ChampionController : MonoBehaviour {
 			
 			// The dragged chip is on layer 2 (ignore raycast) while Dragging, so this ray finds
 			// the chip beneath it.
-			if (Physics.Raycast(ray, out hit)) {
+			if (Physics.Raycast(ray, out hit) && hit.transform.GetComponent<ChipController>() != null) {
 				ChipController otherChip = hit.transform.GetComponent<ChipController>();
 				
 				// Update state of current target

@@ -20,9 +20,8 @@ class DoubleHitBasicSkill : BasicSkill {
             // Each strike is worked out on its own, so the total is twice the rounded value.
             // Strength 5 and modifier 1 give 15 plus 15.
             t.OnHitBySkill(Mathf.RoundToInt(source.Strength * 3 * modifier), this);
-            t.OnHitBySkill(Mathf.RoundToInt(source.Strength * 3 * modifier), this);
+            result.Add(t, t.OnHitBySkill(Mathf.RoundToInt(source.Strength * 3 * modifier), this));
         }
-        // The strikes above are not recorded in this dictionary.
         return result;
     }
 

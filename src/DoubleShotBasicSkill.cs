@@ -20,7 +20,7 @@ class DoubleShotBasicSkill : BasicSkill {
             // Strength 5 and modifier 1 give 12.5, which rounds to 12 per shot, so 24 in total.
             // Rounding each shot on its own matters.
             t.OnHitBySkill(Mathf.RoundToInt(source.Strength * 2.5f * modifier), this);
-            t.OnHitBySkill(Mathf.RoundToInt(source.Strength * 2.5f * modifier), this);
+            result.Add(t, t.OnHitBySkill(Mathf.RoundToInt(source.Strength * 2.5f * modifier), this));
         }
         return result;
     }

@@ -32,13 +32,7 @@ public class HeroRowController : MonoBehaviour
             ChampionJob.text = value.CurrentJob.JobName;
             // Reads as "Level 5" for a level of 5.
             ChampionLevel.text = "Level " + value.CurrentJob.Level;
-            Sprite s = JobAvatars.GetAvatar(value.CurrentJob.UntranslatedJobName);
-            // If no portrait matches the job, the previous sprite stays shown, so the avatar can
-            // still belong to an earlier hero.
-            if (s != null)
-            {
-                ChampionAvatar.sprite = s;
-            }
+            ChampionAvatar.sprite = JobAvatars.GetAvatar(value.CurrentJob.UntranslatedJobName);
         }
     }
 

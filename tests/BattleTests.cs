@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using SimpleJSON;
 using UnityEngine;
@@ -110,5 +111,36 @@ public class BattleEndTests {
 		Assert.Equal(1, BattleRun.Saved(prefs).RankWins);
 		PlayerPrefs.Path = prefs;
 		Assert.Equal(1, PlayerPrefs.GetInt("result"));
+	}
+
+	/// <summary>A two-device battle in this process whose opponent's team has just arrived.</summary>
+	private static void StartMatch() {
+		Play.NewRun(Play.Prefs(Play.Champion("Knight", 1, "0,0")));
+		Scenes.Battle(false);
+		Engine.Frame();
+		Send("OnApplicationFocus", true);
+		Send("OnApplicationPause", false);
+		Assert.Null(Application.loadedLevelName);
+		MessageManager.Instance.OnMessageReceived("{\"type\":\"team\",\"user\":{\"team\":[" + new Champion(JSONNode.Parse(Play.Champion("Knight", 1, "0,0")), false).ToSavedData() + "],\"cash\":\"0\",\"rankWins\":\"0\",\"rankLosses\":\"0\"}}");
+	}
+
+	/// <summary>An application message, sent by name as the engine sends it.</summary>
+	private static void Send(string message, bool value) {
+		typeof(BattleController).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(BattleController.Instance, new object[] { value });
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void LosingFocusOrPausingLosesOnlyARunningBattle() {
+		StartMatch();
+		BattleController.Instance.OnEnemyDisconnected();
+		Send("OnApplicationFocus", false);
+		Assert.True(Program.RunUntil(() => Application.loadedLevelName != null, null, 30));
+		Assert.Equal(1, PlayerPrefs.GetInt("result"));
+
+		StartMatch();
+		Send("OnApplicationPause", true);
+		Assert.Equal("Reward", Application.loadedLevelName);
+		Assert.Equal(0, PlayerPrefs.GetInt("result"));
 	}
 }

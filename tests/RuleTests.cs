@@ -37,6 +37,8 @@ public class SkillRuleTests {
 		float speed = other.Speed;
 		Assert.Equal(AttackResult.Default, new ShieldBashBasicSkill().Hit(source, new List<ChampionController> { other }, 1f)[other]);
 		Assert.Equal(speed * 0.9f, other.Speed);
+		Assert.Single(new DoubleHitBasicSkill().Hit(source, new List<ChampionController> { other }, 1f));
+		Assert.Single(new DoubleShotBasicSkill().Hit(source, new List<ChampionController> { other }, 1f));
 
 		Assert.Null(new HitBasicSkill().GetAfterEffect());
 		for (int i = 0; i < 50; i++) {
@@ -73,6 +75,12 @@ public class SkillRuleTests {
 		Assert.Equal(ChampionStatus.InactiveTargetable, Board.At(board.Theirs, 0, 0).State);
 		Assert.Equal(ChampionStatus.InactiveUntargetable, Board.At(board.Theirs, 2, 1).State);
 		Assert.Equal(ChampionStatus.InactiveUntargetable, Board.At(board.Mine, 1, 0).State);
+		Input.mousePosition = Board.At(board.Theirs, 0, 0).Chip.transform.position;
+		Engine.Frame();
+		Assert.Equal(ChampionStatus.InactiveTargeted, Board.At(board.Theirs, 0, 0).State);
+		Input.mousePosition = new GameObject("Wall", typeof(BoxCollider)).transform.position = new Vector3(20, 20, 0);
+		Engine.Frame();
+		Assert.Equal(ChampionStatus.InactiveTargetable, Board.At(board.Theirs, 0, 0).State);
 
 		front.Position = new Position(0, 1);
 		SoloBattleController.Instance.SetStatusForChampions();
