@@ -321,7 +321,7 @@ public class BattleController : MonoBehaviour {
 
 	private void SpawnChampions(Team team, bool top, ICollection<ChampionController> teamControllers) {
 		foreach(Champion champion in team.Champions) {
-			GameObject go = (GameObject)GameObject.Instantiate(ChampionPrefab);
+			GameObject go = GameObject.Instantiate(ChampionPrefab);
 			ChampionController controller = go.GetComponent<ChampionController>();
 			go.name = champion.Name;
 			// Grid positions are scaled by 1.15. The enemy team, spawned at the top, has Y flipped

@@ -55,7 +55,7 @@ public class ButtonTargetController : MonoBehaviour {
                     // +3%, up to +25%.
                     if (currentAction.NumHits % 2 == 1)
                     {
-                        GameObject floatingPointsText = Instantiate(FloatingTextPrefab) as GameObject;
+                        GameObject floatingPointsText = Instantiate(FloatingTextPrefab);
                         TextMesh floatingPointsMesh = floatingPointsText.GetComponent<TextMesh>();
                         floatingPointsMesh.text = string.Format("+{0}%", currentAction.NumHits);
                         

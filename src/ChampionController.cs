@@ -553,7 +553,7 @@ public class ChampionController : MonoBehaviour {
 				damageAmount = Mathf.RoundToInt(damageAmount * reaction.GetDamageModifier());
 
 				if (reaction is ParryReaction) {
-					GameObject reactionEffect = Instantiate(ParryReactionPrefab) as GameObject;
+					GameObject reactionEffect = Instantiate(ParryReactionPrefab);
 					Transform effectTransform = reactionEffect.transform;
 					effectTransform.position = new Vector3(mTransform.position.x, mTransform.position.y, effectTransform.position.z);
 				} else if (reaction is DamageBackReaction) {
@@ -666,7 +666,7 @@ public class ChampionController : MonoBehaviour {
 			if (result == AttackResult.Evaded) {
 				postponedAttack = AttackResult.Evaded;
 			} else if (result == AttackResult.Reaction) {
-				GameObject reactionEffect = Instantiate(ParryReactionPrefab) as GameObject;
+				GameObject reactionEffect = Instantiate(ParryReactionPrefab);
 				Transform effectTransform = reactionEffect.transform;
 				effectTransform.position = new Vector3(mTransform.position.x, mTransform.position.y, effectTransform.position.z);
 				postponedReaction = Champion.CurrentJob.Reaction;
@@ -681,7 +681,7 @@ public class ChampionController : MonoBehaviour {
 		Strength = messageData["champion"]["strength"].AsFloat;
 		Magic = messageData["champion"]["magic"].AsFloat;
 		Speed = messageData["champion"]["speed"].AsFloat;
-		Position = new Position((string) messageData["champion"]["position"]);
+		Position = new Position(messageData["champion"]["position"]);
 
 		return result;
 	}	

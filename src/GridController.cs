@@ -16,7 +16,7 @@ public class GridController : MonoBehaviour {
 		// i is the row and j the column, so cells are added row by row: index = row * 5 + column.
 		for(int i=0;i<2;i++) {
 			for (int j=0;j<5;j++) {
-				GameObject gridCell = (GameObject) Instantiate(GridCellPrefab);
+				GameObject gridCell = Instantiate(GridCellPrefab);
 				GridCellController gridCellController = gridCell.GetComponent<GridCellController>();
 				gridCellController.transform.SetParent(myTransform);
 				gridCellController.Position = new Position(j,i);

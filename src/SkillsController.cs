@@ -18,7 +18,7 @@ public class SkillsController : MonoBehaviour{
 	public void SetSkillsForChampion(ChampionController championController){
 		Job currentJob = championController.Champion.CurrentJob;
         BasicSkill basicSkill = currentJob.Basic;
-		GameObject basicSkillTile = (GameObject)Instantiate(SkillPrefab);
+		GameObject basicSkillTile = Instantiate(SkillPrefab);
 		SkillTileController basicSkillController = basicSkillTile.GetComponent<SkillTileController>();
         basicSkillController.Skill = basicSkill;
 	    basicSkillController.Selected = true;

@@ -129,7 +129,7 @@ public class SoloBattleController : MonoBehaviour {
 
 	private void SpawnChampions(Team team, bool top, ICollection<ChampionController> teamControllers) {
 		foreach(Champion champion in team.Champions) {
-			GameObject go = (GameObject)GameObject.Instantiate(ChampionPrefab);
+			GameObject go = GameObject.Instantiate(ChampionPrefab);
 			ChampionController controller = go.GetComponent<ChampionController>();
 			go.name = champion.Name;
 			controller.Initialize(champion, new Vector2(champion.PreferredPosition.X*1.15f,

@@ -286,7 +286,7 @@ public class SoloBattleSceneController : MonoBehaviour {
 		SceneAnimator.SetBool ("action", true);
 		yield return new WaitForSeconds (FADE_IN_TIME);
 
-		GameObject blast = (GameObject) Instantiate (blastPrefab);
+		GameObject blast = Instantiate (blastPrefab);
 		blast.transform.position = target.Chip.transform.position;
 		// The blast is destroyed after its duration whatever happens to the damage display, so a
 		// long wait for the result never leaves it behind.
