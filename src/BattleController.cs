@@ -989,13 +989,13 @@ public class BattleController : MonoBehaviour {
 		controller.MoveTowards(new Vector3(position.x, -position.y, position.z));
 	}
 
-	public void OnChampionReorderedReceived (Guid championId, Position position, Vector3 vector3) {
+	public void OnChampionReorderedReceived (Guid championId, Position cell, Vector3 position) {
 		ChampionController controller = FindChampionById(championId);
 		if(controller == null) {
 			Debug.LogError("Error id received is not valid!");
 			return;
 		}
-		controller.SetReordered(position, vector3);
+		controller.SetReordered(cell, position);
 	}
 
 	public void OnChampionMovedReceived(Guid championId, Vector3 position) {

@@ -418,7 +418,7 @@ public class BattleSceneController : MonoBehaviour {
         SceneAnimator.SetBool("action", false);
     }
 
-    IEnumerator GoldEffectApplyCoroutine(int goldAmount, ChampionController target, AudioClip MoneyClip, AudioClip LaughClip)
+    IEnumerator GoldEffectApplyCoroutine(int goldAmount, ChampionController target, AudioClip moneyClip, AudioClip laughClip)
     {
         // Waits until the preceding skill effect clears the action flag, so gold shows after
         // damage.
@@ -427,14 +427,14 @@ public class BattleSceneController : MonoBehaviour {
             yield return null;
         }
 
-        MusicManager.Instance.PlaySound(MoneyClip, 1f);
+        MusicManager.Instance.PlaySound(moneyClip, 1f);
         
         GameObject phrase = Instantiate(FloatingPhrasePrefab, target.Chip.transform.position + new Vector3(0f, 0f, -0.2f), Quaternion.identity) as GameObject;
         phrase.GetComponent<MugDisplayController>().ChangeText("Roubado", goldAmount.ToString());
 
         yield return new WaitForSeconds(0.3f);
 
-        MusicManager.Instance.PlaySound(LaughClip, 1f);
+        MusicManager.Instance.PlaySound(laughClip, 1f);
     }
 
     IEnumerator SimpleSkillApplyCoroutine(int cameraShakeIntensity, ChampionController target, AudioClip audioClip)

@@ -696,11 +696,11 @@ public class ChampionController : MonoBehaviour {
 	
 	private Coroutine MoveChipTowardsCoroutine;
 	
-	public void MoveChipTowards(Vector3 vector3) {
+	public void MoveChipTowards(Vector3 position) {
 		if (MoveChipTowardsCoroutine != null) {
 			StopCoroutine(MoveChipTowardsCoroutine);
 		}
-		MoveChipTowardsCoroutine = StartCoroutine(StartMoveChipTowards(vector3));
+		MoveChipTowardsCoroutine = StartCoroutine(StartMoveChipTowards(position));
 		
 	}
 
@@ -724,11 +724,11 @@ public class ChampionController : MonoBehaviour {
 		}
 	}
 	
-	public void SetReordered(Position position, Vector3 vector3) {
+	public void SetReordered(Position cell, Vector3 position) {
 		// The received y is negated, which puts the position into this side's mirrored view.
-		MoveTowards(new Vector3(vector3.x, -vector3.y, vector3.z));
+		MoveTowards(new Vector3(position.x, -position.y, position.z));
 		chipRigidBody.isKinematic = false;
-		this.Position = position;
+		this.Position = cell;
 	}
 
 	public override string ToString() {

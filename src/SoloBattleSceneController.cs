@@ -439,18 +439,18 @@ public class SoloBattleSceneController : MonoBehaviour {
 	}
 
 	// Apply effects to scene and show particle effects, intended for money
-	private IEnumerator GoldEffectApplyCoroutine (int goldAmount, ChampionController target, AudioClip MoneyClip, AudioClip LaughClip) {		
+	private IEnumerator GoldEffectApplyCoroutine (int goldAmount, ChampionController target, AudioClip moneyClip, AudioClip laughClip) {		
 		// Waits until the damage coroutine clears "action", so the gold text appears after the
 		// hit.
 		while (SceneAnimator.GetBool ("action")) {
 			yield return null;
 		}
 		
-		MusicManager.Instance.PlaySound (MoneyClip, 1);
+		MusicManager.Instance.PlaySound (moneyClip, 1);
 		GameObject phrase = (Instantiate (FloatingPhrasePrefab, target.Chip.transform.position + new Vector3(0, 0, -0.2f), Quaternion.identity)) as GameObject;
 		phrase.GetComponent<MugDisplayController>().ChangeText("Roubado", "" + goldAmount);
 		yield return new WaitForSeconds (0.3f);
-		MusicManager.Instance.PlaySound (LaughClip, 1);
+		MusicManager.Instance.PlaySound (laughClip, 1);
 	}
 
 	// Apply effects to animators and scene and show particle effects for skills w/o special behavior
