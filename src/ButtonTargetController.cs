@@ -59,7 +59,7 @@ public class ButtonTargetController : MonoBehaviour {
                         TextMesh floatingPointsMesh = floatingPointsText.GetComponent<TextMesh>();
                         floatingPointsMesh.text = string.Format("+{0}%", currentAction.NumHits);
                         
-                        if (currentAction.NumHits == 25)
+                        if (currentAction.NumHits == TryHarderAction.MAX_HITS)
                         {
                             floatingPointsMesh.color = Color.red;
                         }
@@ -69,7 +69,7 @@ public class ButtonTargetController : MonoBehaviour {
 
                     // Finishes at 25 hits; taps while running still count above that until
                     // StopAction clears the flag.
-                    if (currentAction.NumHits >= 25)
+                    if (currentAction.NumHits >= TryHarderAction.MAX_HITS)
                     {
                         currentAction.OnActionFinished();
                     }
