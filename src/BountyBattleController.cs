@@ -9,9 +9,6 @@ public class BountyBattleController : MonoBehaviour {
     public LeanLocalizedTextMesh title;
     public TextMesh amount;
 
-    /// <summary>
-    /// Public with no caller in these files, so it is likely triggered from an animation event.
-    /// </summary>
     public void PlayCheerSound()
     {
         MusicManager.Instance.PlaySound(CheerSound, 1f);
