@@ -743,8 +743,8 @@ public class BattleController : MonoBehaviour {
 		}
 	}
 
-	public void TurnAfterSceneEffects2() {
-		BattleSceneController.Instance.SkillAppliedEvent -= TurnAfterSceneEffects2;
+	public void OnSkillEffectsApplied() {
+		BattleSceneController.Instance.SkillAppliedEvent -= OnSkillEffectsApplied;
 		waitingSkillEffects = false;
 	}
 
@@ -764,7 +764,7 @@ public class BattleController : MonoBehaviour {
 			actionLine.Remove(currentChampion);
 			cemetery.Add(currentChampion);	
 		}
-		BattleSceneController.Instance.SkillAppliedEvent += TurnAfterSceneEffects2;
+		BattleSceneController.Instance.SkillAppliedEvent += OnSkillEffectsApplied;
 		int championsKilled = 0;
 		for(int i=0; i < targetsData.Count; i++) {
 			SimpleJSON.JSONNode targetData = targetsData[i]["champion"];
