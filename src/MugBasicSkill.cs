@@ -26,8 +26,7 @@ class MugBasicSkill : BasicSkill {
         Dictionary<ChampionController, AttackResult> result = new Dictionary<ChampionController, AttackResult>();
         foreach (var t in targets) {
             // Strength 5 and modifier 1 give 15.
-            var attack = t.OnHitBySkill(Mathf.RoundToInt(source.Strength * 3 * modifier), this);
-            result.Add(t, attack);
+            result.Add(t, t.OnHitBySkill(Mathf.RoundToInt(source.Strength * 3 * modifier), this));
         }
         return result;
     }

@@ -25,8 +25,7 @@ class QuickHandsBasicSkill : BasicSkill {
         Dictionary<ChampionController, AttackResult> result = new Dictionary<ChampionController, AttackResult>();
         foreach (var t in targets) {
             // Strength 5 and modifier 1 give 15, the same formula as Mug.
-            var attack = t.OnHitBySkill(Mathf.RoundToInt(source.Strength * 3 * modifier), this);
-            result.Add(t, attack);
+            result.Add(t, t.OnHitBySkill(Mathf.RoundToInt(source.Strength * 3 * modifier), this));
         }
         return result;
     }
