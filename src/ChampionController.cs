@@ -168,8 +168,8 @@ public class ChampionController : MonoBehaviour {
 			
 			// The dragged chip is on layer 2 (ignore raycast) while Dragging, so this ray finds
 			// the chip beneath it.
-			if (Physics.Raycast(ray, out hit) && hit.transform.GetComponent<ChipController>() != null) {
-				ChipController otherChip = hit.transform.GetComponent<ChipController>();
+			ChipController otherChip = Physics.Raycast(ray, out hit) ? hit.transform.GetComponent<ChipController>() : null;
+			if (otherChip != null) {
 				
 				// Update state of current target
 				if (attackingTarget != null && !otherChip.ChampionController.Equals(attackingTarget)) {
